@@ -75,6 +75,14 @@ namespace AppController.Tests
 			((ComboBox)et.Controls["AmPmComboBox"]).SelectedItem = t.Hour < 12 ? "AM" : "PM";
 		}
 
+		internal static void SetTimeOf(Form1 MainForm, string Name, int Idx, DateTime t)
+		{
+			List(MainForm, Name).SelectedIndex = Idx;
+			DoubleClick(List(MainForm, Name));
+			SetTime(Open<EditTime>(), t);
+			Press(Open<EditTime>(), "OkButtonTime");
+		}
+
 		internal static AppInfo Entry(Form1 MainForm, int Idx)
 		{
 			return (AppInfo)MainForm.GetAppListCopy()[Idx];
@@ -255,10 +263,7 @@ namespace AppController.Tests
 			Press(MainForm, "NewButton");
 			Open<EditPath>().Controls["PathTextBox"].Text = "/usr/bin/xeyes";
 			Press(Open<EditPath>(), "OkButtonPath");
-			List(MainForm, "StartTimeListBox").SelectedIndex = 1;
-			DoubleClick(List(MainForm, "StartTimeListBox"));
-			SetTime(Open<EditTime>(), new DateTime(2026, 1, 1, 7, 0, 0));
-			Press(Open<EditTime>(), "OkButtonTime");
+			SetTimeOf(MainForm, "StartTimeListBox", 1, new DateTime(2026, 1, 1, 7, 0, 0));
 			Press(MainForm, "EditButton");
 			Assert.Empty(Application.OpenForms);
 

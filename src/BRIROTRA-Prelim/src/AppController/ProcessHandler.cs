@@ -54,7 +54,7 @@ namespace AppController
 		{
 			int index;
 			string ret;
-			index = path.LastIndexOf('\\');
+			index = path.LastIndexOfAny(new char[] {'\\', '/'});
 			if(index > -1)
 			{
 				//its the whole path, so parse it out..
