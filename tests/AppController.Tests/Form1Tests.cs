@@ -75,12 +75,18 @@ namespace AppController.Tests
 			((ComboBox)et.Controls["AmPmComboBox"]).SelectedItem = t.Hour < 12 ? "AM" : "PM";
 		}
 
-		internal static void SetTimeOf(Form1 MainForm, string Name, int Idx, DateTime t)
+		internal static T DoubleClickRow<T>(Form1 MainForm, string Name, int Idx) where T : Form
 		{
 			List(MainForm, Name).SelectedIndex = Idx;
 			DoubleClick(List(MainForm, Name));
-			SetTime(Open<EditTime>(), t);
-			Press(Open<EditTime>(), "OkButtonTime");
+			return Open<T>();
+		}
+
+		internal static void SetTimeOf(Form1 MainForm, string Name, int Idx, DateTime t)
+		{
+			EditTime et = DoubleClickRow<EditTime>(MainForm, Name, Idx);
+			SetTime(et, t);
+			Press(et, "OkButtonTime");
 		}
 
 		internal static AppInfo Entry(Form1 MainForm, int Idx)
@@ -150,10 +156,7 @@ namespace AppController.Tests
 		{
 			Seed("xclock");
 			Form1 MainForm = Start();
-			ListBox StartTimeListBox = List(MainForm, "StartTimeListBox");
-			StartTimeListBox.SelectedIndex = 0;
-			DoubleClick(StartTimeListBox);
-			EditTime et = Open<EditTime>();
+			EditTime et = DoubleClickRow<EditTime>(MainForm, "StartTimeListBox", 0);
 			Assert.True(((CheckBox)et.Controls["NeverCheckBox"]).Checked);
 			SetTime(et, new DateTime(2026, 1, 1, 20, 5, 0));
 			Press(et, "OkButtonTime");
@@ -170,10 +173,7 @@ namespace AppController.Tests
 			ai.m_StopTime = "12:30:15 AM";
 			ai.SaveAppInfo();
 			Form1 MainForm = Start();
-			ListBox StopTimeListBox = List(MainForm, "StopTimeListBox");
-			StopTimeListBox.SelectedIndex = 0;
-			DoubleClick(StopTimeListBox);
-			EditTime et = Open<EditTime>();
+			EditTime et = DoubleClickRow<EditTime>(MainForm, "StopTimeListBox", 0);
 			Assert.False(((CheckBox)et.Controls["NeverCheckBox"]).Checked);
 			Assert.Equal(12, ((NumericUpDown)et.Controls["HourUpDown"]).Value);
 			Assert.Equal(30, ((NumericUpDown)et.Controls["MinUpDown"]).Value);
@@ -191,10 +191,7 @@ namespace AppController.Tests
 		{
 			Seed("xclock");
 			Form1 MainForm = Start();
-			ListBox AppNameListBox = List(MainForm, "AppNameListBox");
-			AppNameListBox.SelectedIndex = 0;
-			DoubleClick(AppNameListBox);
-			EditPath ep = Open<EditPath>();
+			EditPath ep = DoubleClickRow<EditPath>(MainForm, "AppNameListBox", 0);
 			ep.Controls["PathTextBox"].Text = "/usr/bin/xeyes";
 			Press(ep, "CancelButtonPath");
 			DoubleClick(List(MainForm, "StartTimeListBox"));
