@@ -194,8 +194,7 @@ namespace AppController.Tests
 			EditPath ep = DoubleClickRow<EditPath>(MainForm, "AppNameListBox", 0);
 			ep.Controls["PathTextBox"].Text = "/usr/bin/xeyes";
 			Press(ep, "CancelButtonPath");
-			DoubleClick(List(MainForm, "StartTimeListBox"));
-			EditTime et = Open<EditTime>();
+			EditTime et = DoubleClickRow<EditTime>(MainForm, "StartTimeListBox", 0);
 			SetTime(et, new DateTime(2026, 1, 1, 9, 0, 0));
 			Press(et, "CancelButtonTime");
 
