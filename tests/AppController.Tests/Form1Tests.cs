@@ -115,7 +115,11 @@ namespace AppController.Tests
 			Assert.Equal(0, List(MainForm, "StartTimeListBox").SelectedIndex);
 
 			EditPath ep = Open<EditPath>();
-			((ComboBox)ep.Controls["StopTypeComboBox"]).SelectedItem = "Kill";
+			ComboBox StopType = (ComboBox)ep.Controls["StopTypeComboBox"];
+			// typed, not picked: the keys arrive as WM_CHAR
+			StopType.SelectAll();
+			foreach (char c in "Kill")
+				typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(StopType, new object[] { Message.Create(StopType.Handle, 0x0102, (IntPtr)c, IntPtr.Zero) });
 			((ComboBox)ep.Controls["AllowMultComboBox"]).SelectedItem = "Yes";
 			TextBox PathTextBox = (TextBox)ep.Controls["PathTextBox"];
 			PathTextBox.Text = "C:\\Tools\\calc.exe";
@@ -154,16 +158,28 @@ namespace AppController.Tests
 		[Fact]
 		public void StartTimeIsSetThroughEditTime()
 		{
-			Seed("xclock");
+			Seed("xclock", "xeyes", "xlogo");
 			Form1 MainForm = Start();
 			EditTime et = DoubleClickRow<EditTime>(MainForm, "StartTimeListBox", 0);
 			Assert.True(((CheckBox)et.Controls["NeverCheckBox"]).Checked);
 			SetTime(et, new DateTime(2026, 1, 1, 20, 5, 0));
+			List(MainForm, "AppNameListBox").SelectedIndex = 1;
 			Press(et, "OkButtonTime");
 
-			Assert.Equal(new[] { "8:05:00 PM" }, Rows(MainForm, "StartTimeListBox"));
+			Assert.Equal(new[] { "8:05:00 PM", "Never", "Never" }, Rows(MainForm, "StartTimeListBox"));
 			Assert.Equal("8:05:00 PM", Entry(MainForm, 0).m_StartTime);
 			Assert.Equal("Never", Entry(MainForm, 0).m_StopTime);
+			Assert.Equal("Never", Entry(MainForm, 1).m_StartTime);
+
+			// an entry deleted while a time is edited: the list stays free for the control thread
+			et = DoubleClickRow<EditTime>(MainForm, "StartTimeListBox", 2);
+			Press(MainForm, "DeleteButton");
+			Press(Open<ConfirmDelete>(), "OkButtonDelete");
+			try { Press(et, "OkButtonTime"); } catch (ArgumentOutOfRangeException) { }
+			System.Threading.Thread ListReader = new System.Threading.Thread(() => MainForm.GetAppListCopy());
+			ListReader.IsBackground = true;
+			ListReader.Start();
+			Assert.True(ListReader.Join(1000));
 		}
 
 		[Fact]
@@ -231,6 +247,7 @@ namespace AppController.Tests
 			Press(MainForm, "DeleteButton");
 			ConfirmDelete cd = Open<ConfirmDelete>();
 			Assert.Equal("xeyes", cd.Controls["label2"].Text);
+			List(MainForm, "AppNameListBox").SelectedIndex = 0;
 			Press(cd, "OkButtonDelete");
 
 			Assert.Equal(new[] { "xclock", "xlogo" }, Rows(MainForm, "AppNameListBox"));

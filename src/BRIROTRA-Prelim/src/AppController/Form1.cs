@@ -336,6 +336,7 @@ namespace AppController
 			if(this.StartTimeListBox.SelectedIndex < 0) return;
 			string temp =(string)StartTimeListBox.Items[this.StartTimeListBox.SelectedIndex];
 			EditTime et = new EditTime(temp, true);
+			et.Tag = this.StartTimeListBox.SelectedIndex;
 			et.Location = this.Location;
 			et.StartPosition = FormStartPosition.Manual;
 			et.OnChange+=new EditTime.OnChangeEventHandler(OnTimeChange);
@@ -347,6 +348,7 @@ namespace AppController
 			if(this.StopTimeListBox.SelectedIndex < 0) return;
 			string temp =(string)StopTimeListBox.Items[this.StopTimeListBox.SelectedIndex];
 			EditTime et = new EditTime(temp, false);
+			et.Tag = this.StopTimeListBox.SelectedIndex;
 			et.Location = this.Location;
 			et.StartPosition = FormStartPosition.Manual;
 			et.OnChange+=new EditTime.OnChangeEventHandler(OnTimeChange);
@@ -355,28 +357,35 @@ namespace AppController
 
 		private void OnTimeChange(object sender, EventArgs e, string StrTime, bool FlagStartTime)
 		{
+			int index = (int)((EditTime)sender).Tag;
 			Monitor.Enter(m_AppList);
-			AppInfo ai;
-			if(FlagStartTime)
+			try
 			{
-				this.StartTimeListBox.BeginUpdate();
-				this.StartTimeListBox.Items[this.StartTimeListBox.SelectedIndex] = StrTime;
-				this.StartTimeListBox.EndUpdate();
+				AppInfo ai;
+				if(FlagStartTime)
+				{
+					this.StartTimeListBox.BeginUpdate();
+					this.StartTimeListBox.Items[index] = StrTime;
+					this.StartTimeListBox.EndUpdate();
 			
-				ai = (AppInfo)m_AppList[this.StartTimeListBox.SelectedIndex];
-				ai.m_StartTime = StrTime;
+					ai = (AppInfo)m_AppList[index];
+					ai.m_StartTime = StrTime;
 				
-			}
-			else
-			{
-				this.StopTimeListBox.BeginUpdate();
-				this.StopTimeListBox.Items[this.StopTimeListBox.SelectedIndex] = StrTime;
-				this.StopTimeListBox.EndUpdate();
+				}
+				else
+				{
+					this.StopTimeListBox.BeginUpdate();
+					this.StopTimeListBox.Items[index] = StrTime;
+					this.StopTimeListBox.EndUpdate();
 			
-				ai = (AppInfo)m_AppList[this.StopTimeListBox.SelectedIndex];
-				ai.m_StopTime = StrTime;
+					ai = (AppInfo)m_AppList[index];
+					ai.m_StopTime = StrTime;
+				}
 			}
-			Monitor.Exit(m_AppList);
+			finally
+			{
+				Monitor.Exit(m_AppList);
+			}
 			OnAppListChanged(this, new System.EventArgs());
 		}
 
@@ -433,6 +442,7 @@ namespace AppController
 			if(this.AppNameListBox.SelectedIndex < 0) return;
 			string temp =(string)this.AppNameListBox.Items[this.AppNameListBox.SelectedIndex];
 			ConfirmDelete cd = new ConfirmDelete(temp);
+			cd.Tag = this.AppNameListBox.SelectedIndex;
 			cd.Location = this.Location;
 			cd.StartPosition = FormStartPosition.Manual;
 			cd.OnOk+=new ConfirmDelete.OnOkEventHandler(OnDeleteOk);
@@ -446,7 +456,7 @@ namespace AppController
 			while(index < m_AppList.Count)
 			{
 				AppInfo ai = (AppInfo)m_AppList[index];
-				if(ai.m_Index == this.AppNameListBox.SelectedIndex)
+				if(ai.m_Index == (int)((ConfirmDelete)sender).Tag)
 				{
 					m_AppList.RemoveAt(index);
 				}
