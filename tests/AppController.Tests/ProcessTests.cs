@@ -79,6 +79,12 @@ namespace AppController.Tests
 		}
 
 		[Fact]
+		public void AMissingProgramIsNotStarted()
+		{
+			Assert.False(new ProcessHandler().StartProcess("/usr/bin/no-such-program", false));
+		}
+
+		[Fact]
 		public void ProcNameIsTheBareProgramName()
 		{
 			ProcessHandler PH = new ProcessHandler();

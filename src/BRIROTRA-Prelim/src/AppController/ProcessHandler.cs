@@ -18,7 +18,15 @@ namespace AppController
 				//A process is already running, do nothing.
 				return false;
 			}
-			Process.Start(path);
+			try
+			{
+				Process.Start(path);
+			}
+			catch(Exception)
+			{
+				//No such program, or no path given.
+				return false;
+			}
 			return true;
 		}
 		
