@@ -14,7 +14,7 @@ namespace AppController
 		private System.Windows.Forms.ListBox StopTimeListBox;
 		private System.Windows.Forms.Button NewButton;
 		private System.Windows.Forms.Button DeleteButton;
-		private System.Windows.Forms.Button EditButton;
+		private System.Windows.Forms.Button ExitButton;
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.Label label3;
@@ -76,7 +76,7 @@ namespace AppController
 			this.label3 = new System.Windows.Forms.Label();
 			this.NewButton = new System.Windows.Forms.Button();
 			this.DeleteButton = new System.Windows.Forms.Button();
-			this.EditButton = new System.Windows.Forms.Button();
+			this.ExitButton = new System.Windows.Forms.Button();
 			this.label4 = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
@@ -149,14 +149,14 @@ namespace AppController
 			this.DeleteButton.Text = "Delete";
 			this.DeleteButton.Click += new System.EventHandler(this.Delete_Click);
 			// 
-			// EditButton
+			// ExitButton
 			// 
-			this.EditButton.Location = new System.Drawing.Point(184, 168);
-			this.EditButton.Name = "EditButton";
-			this.EditButton.Size = new System.Drawing.Size(88, 23);
-			this.EditButton.TabIndex = 8;
-			this.EditButton.Text = "Exit";
-			this.EditButton.Click += new System.EventHandler(this.Exit_Click);
+			this.ExitButton.Location = new System.Drawing.Point(184, 168);
+			this.ExitButton.Name = "ExitButton";
+			this.ExitButton.Size = new System.Drawing.Size(88, 23);
+			this.ExitButton.TabIndex = 8;
+			this.ExitButton.Text = "Exit";
+			this.ExitButton.Click += new System.EventHandler(this.Exit_Click);
 			// 
 			// label4
 			// 
@@ -171,7 +171,7 @@ namespace AppController
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(280, 222);
 			this.Controls.Add(this.label4);
-			this.Controls.Add(this.EditButton);
+			this.Controls.Add(this.ExitButton);
 			this.Controls.Add(this.DeleteButton);
 			this.Controls.Add(this.NewButton);
 			this.Controls.Add(this.label3);

@@ -277,7 +277,7 @@ namespace AppController.Tests
 			Open<EditPath>().Controls["PathTextBox"].Text = "/usr/bin/xeyes";
 			Press(Open<EditPath>(), "OkButtonPath");
 			SetTimeOf(MainForm, "StartTimeListBox", 1, new DateTime(2026, 1, 1, 7, 0, 0));
-			Press(MainForm, "EditButton");
+			Press(MainForm, "ExitButton");
 			Assert.Empty(Application.OpenForms);
 
 			Assert.False(new AppInfo("none", 0).LoadAppInfo(5));
