@@ -94,9 +94,7 @@ namespace AppController
 
 		private void ConfirmDelete_OK(object sender, System.EventArgs e)
 		{
-			System.EventArgs SendArgs;
-			SendArgs = new EventArgs();
-			OnOk(this, SendArgs);
+			OnOk(this, new System.EventArgs());
 			this.Close();
 		}
 

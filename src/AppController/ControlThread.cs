@@ -75,14 +75,13 @@ namespace AppController
 				return false;
 
 			// check rollover, or if the scheduled time would even be after the last check time
-			EditTime.TimeInfo TimeInput;
-			TimeInput = EditTime.ParseTimeString(StrInputTime);
+			EditTime.TimeInfo TimeInput = EditTime.ParseTimeString(StrInputTime);
 			int Hour, Min, Sec;
 			try
 			{
-			Hour = (int.Parse(TimeInput.m_Hour));
-			Min = (int.Parse(TimeInput.m_Min));
-			Sec = (int.Parse(TimeInput.m_Sec));
+				Hour = int.Parse(TimeInput.m_Hour);
+				Min = int.Parse(TimeInput.m_Min);
+				Sec = int.Parse(TimeInput.m_Sec);
 			}
 			catch (Exception)
 			{

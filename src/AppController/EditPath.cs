@@ -197,8 +197,8 @@ namespace AppController
 			m_Parent.SetAppNameListEntry(m_AppNameIdx, PH.GetProcName(PathTextBox.Text));
 			m_AppInfo.m_Path = PathTextBox.Text;
 			m_AppInfo.m_ProcName = PH.GetProcName(PathTextBox.Text);
-			m_AppInfo.m_UseKill = StopTypeComboBox.Text.CompareTo("Kill") == 0 ? true : false;
-			m_AppInfo.m_MultiStart = AllowMultComboBox.Text.CompareTo("Yes") == 0 ? true : false;
+			m_AppInfo.m_UseKill = StopTypeComboBox.Text.CompareTo("Kill") == 0;
+			m_AppInfo.m_MultiStart = AllowMultComboBox.Text.CompareTo("Yes") == 0;
 			m_Parent.UpdateAppInfo(m_AppInfo);
 			this.Close();
 		}

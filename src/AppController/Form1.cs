@@ -251,8 +251,7 @@ namespace AppController
 		
 		public ArrayList GetAppListCopy()
 		{
-			ArrayList ret = CopyAppList();
-			return ret;
+			return CopyAppList();
 		}
 
 		public void LoadAllAppInfo(bool FireOnAppListChanged)
@@ -310,7 +309,7 @@ namespace AppController
 			Monitor.Enter(m_AppList);
 			for(int i=0; i<m_AppList.Count; i++)
 			{
-				AppInfo ai = (AppInfo)((AppInfo)m_AppList[i]).Copy();
+				AppInfo ai = ((AppInfo)m_AppList[i]).Copy();
 				ret.Insert(i, ai);
 			}
 			Monitor.Exit(m_AppList);
@@ -334,8 +333,7 @@ namespace AppController
 		private void StartTime_DoubleClick(object sender, System.EventArgs e)
 		{
 			if(this.StartTimeListBox.SelectedIndex < 0) return;
-			string temp =(string)StartTimeListBox.Items[this.StartTimeListBox.SelectedIndex];
-			EditTime et = new EditTime(temp, true);
+			EditTime et = new EditTime((string)StartTimeListBox.Items[this.StartTimeListBox.SelectedIndex], true);
 			et.Tag = this.StartTimeListBox.SelectedIndex;
 			et.Location = this.Location;
 			et.StartPosition = FormStartPosition.Manual;
@@ -346,8 +344,7 @@ namespace AppController
 		private void EndTime_DoubleClick(object sender, System.EventArgs e)
 		{
 			if(this.StopTimeListBox.SelectedIndex < 0) return;
-			string temp =(string)StopTimeListBox.Items[this.StopTimeListBox.SelectedIndex];
-			EditTime et = new EditTime(temp, false);
+			EditTime et = new EditTime((string)StopTimeListBox.Items[this.StopTimeListBox.SelectedIndex], false);
 			et.Tag = this.StopTimeListBox.SelectedIndex;
 			et.Location = this.Location;
 			et.StartPosition = FormStartPosition.Manual;
@@ -431,7 +428,7 @@ namespace AppController
 			this.StartTimeListBox.EndUpdate();
 			this.StopTimeListBox.EndUpdate();
 			Monitor.Enter(m_AppList);
-			m_AppList.Insert(newindex, (object)new AppInfo(AppInfo.DEF_PROCNAME, newindex));
+			m_AppList.Insert(newindex, new AppInfo(AppInfo.DEF_PROCNAME, newindex));
 			Monitor.Exit(m_AppList);
 			OnAppListChanged(this, new System.EventArgs());
 			AppName_DoubleClick(sender, e);
@@ -440,8 +437,7 @@ namespace AppController
 		private void Delete_Click(object sender, System.EventArgs e)
 		{
 			if(this.AppNameListBox.SelectedIndex < 0) return;
-			string temp =(string)this.AppNameListBox.Items[this.AppNameListBox.SelectedIndex];
-			ConfirmDelete cd = new ConfirmDelete(temp);
+			ConfirmDelete cd = new ConfirmDelete((string)this.AppNameListBox.Items[this.AppNameListBox.SelectedIndex]);
 			cd.Tag = this.AppNameListBox.SelectedIndex;
 			cd.Location = this.Location;
 			cd.StartPosition = FormStartPosition.Manual;
