@@ -16,10 +16,10 @@ namespace AppController
 		public delegate void OnOkEventHandler(object sender, System.EventArgs e);
 		public event OnOkEventHandler OnOk;
 
-		public ConfirmDelete(string Name)
+		public ConfirmDelete(string AppName)
 		{			
 			InitializeComponent();
-			label2.Text = Name;
+			label2.Text = AppName;
 		}
 
 		protected override void Dispose( bool disposing )
